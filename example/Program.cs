@@ -151,6 +151,7 @@ public static class Host
         Image image => FormattableString.Invariant($" {image.fillAmount:0.##}"),
         Slider slider => FormattableString.Invariant($" {slider.value}"),
         Button button when !button.interactable => " (off)",
+        AudioSource source when source.volume != 1f => FormattableString.Invariant($" volume {source.volume}"),
         Transform transform when transform.eulerAngles.y != 0 => $" turned {transform.eulerAngles.y:0}°",
         PickPassengers bus => $" picked {bus.numberOfPassengersPicked}",
         Statistics stats when stats.finishedRace => " (finished)",
