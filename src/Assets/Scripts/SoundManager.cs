@@ -13,7 +13,7 @@ public class SoundManager : MonoBehaviour
         {
             if (instance == null)
             {
-                instance = FindObjectOfType(typeof(SoundManager)) as SoundManager;
+                instance = FindObjectOfType<SoundManager>();
             }
             return instance;
         }
