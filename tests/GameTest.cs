@@ -9,7 +9,7 @@ using Xunit;
 
 // Each test starts the game from the console host's boot scene, as a first start with no saved keys, and plays it
 // through the host's commands; the stand-ins' lines go to the log.
-public abstract class GameTest
+public abstract class GameTest : IDisposable
 {
     protected readonly StringWriter log = new StringWriter();
 
@@ -28,6 +28,8 @@ public abstract class GameTest
         PlayerPrefs.FilePath = PlayerPrefs.FilePath;
         Host.Boot();
     }
+
+    public void Dispose() => File.Delete(PlayerPrefs.FilePath);
 
     protected static void Do(params string[] commands)
     {
